@@ -42,6 +42,7 @@ namespace Sysato.Sample.Impl.Utility
         public static IServiceCollection AddZxpayClient(this IServiceCollection services, IConfiguration configration)
         {
             services.AddZxpay();
+            services.Configure<ZxpayClientOptions>(configration);
             services.AddScoped<ZxpayClient>(CreateZxpayClient);
             return services;
         }

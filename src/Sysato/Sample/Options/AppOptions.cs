@@ -1,0 +1,10 @@
+/*
+ * The application's settings that the data context reads.
+ */
+namespace Sysato.Sample.Options
+{
+    public class AppOptions
+    {
+        public string DbConnectionString { get; set; }
+    }
+}
