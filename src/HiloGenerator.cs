@@ -1,12 +1,13 @@
 /*
  * Reserves the next block start for a named key by upserting a row in the MySQL hilo_generator
- * table and reading the result back over the context's own connection, which is closed again
- * before returning.
+ * table and reading the result back over the context's own connection and transaction; a connection
+ * opened here is closed again before returning.
  */
 using System;
 using System.Data;
 using System.Data.Common;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Storage;
 
 namespace Sysato.Sample.Impl
 {
@@ -32,7 +33,8 @@ select @value";
             try
             {
                 var cmd = conn.CreateCommand();
-                conn.Open();
+                _dbContext.Database.OpenConnection();
+                cmd.Transaction = _dbContext.Database.CurrentTransaction?.GetDbTransaction();
                 cmd.CommandText = sql;
                 var keyParameter = cmd.CreateParameter();
                 keyParameter.ParameterName = "@hiloKey";
@@ -44,7 +46,7 @@ select @value";
             {
                 if (conn.State == ConnectionState.Open)
                 {
-                    conn.Close();
+                    _dbContext.Database.CloseConnection();
                 }
             }
         }

@@ -38,7 +38,7 @@ namespace Sysato.Sample.Impl
             optionsBuilder
                 .UseLazyLoadingProxies()
                 .UseMySql(_options.CurrentValue.DbConnectionString, new MySqlServerVersion(new System.Version(8, 0, 21)))
-                .EnableSensitiveDataLogging()
+                .EnableSensitiveDataLogging(_options.CurrentValue.EnableSensitiveDataLogging)
                 .EnableDetailedErrors();
 
             // The table name is the same one HiloGenerator writes to.

@@ -8,6 +8,7 @@ using System.Linq;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
 using Microsoft.EntityFrameworkCore.Metadata.Builders;
+using Microsoft.EntityFrameworkCore.Storage;
 using Microsoft.EntityFrameworkCore.ValueGeneration;
 using Moonlit.EntityFrameworkCore.DependencyInjection;
 
@@ -62,14 +63,12 @@ namespace Moonlit.EntityFrameworkCore.Utilities
     {
         internal static readonly ConcurrentDictionary<Type, string> HiloTables = new ConcurrentDictionary<Type, string>();
 
-        /// <summary>Records, for the builder's context type, the table that UseHilo's generator writes.</summary>
         public static DbContextOptionsBuilder UseMySqlExtensions(this DbContextOptionsBuilder builder, string hiloTable)
         {
             HiloTables[builder.Options.ContextType] = hiloTable;
             return builder;
         }
 
-        /// <summary>Gives each concurrency token of the added and modified entries a new value.</summary>
         public static void SaveRowVersion(this DbContext context)
         {
             foreach (var entry in context.ChangeTracker.Entries().Where(x => x.State == EntityState.Added || x.State == EntityState.Modified))
@@ -123,7 +122,6 @@ namespace Moonlit.EntityFrameworkCore.Extensions.Utilities
             return States.GetOrAdd(_key, x => new HiLoValueGeneratorState(_blockSize)).Next<long>(() => ReserveBlock(entry.Context));
         }
 
-        /// <summary>A new key starts at 1; an existing one moves on by the block size. Returns the block's first value.</summary>
         private long ReserveBlock(DbContext context)
         {
             var table = Moonlit.EntityFrameworkCore.Utilities.MoonlitDbContextExtensions.HiloTables[context.GetType()];
@@ -131,6 +129,7 @@ namespace Moonlit.EntityFrameworkCore.Extensions.Utilities
             try
             {
                 using var command = context.Database.GetDbConnection().CreateCommand();
+                command.Transaction = context.Database.CurrentTransaction?.GetDbTransaction();
                 command.CommandText = $"INSERT INTO {table} (name, value) VALUES (@key, LAST_INSERT_ID(1)) ON DUPLICATE KEY UPDATE value = LAST_INSERT_ID(value + @size); SELECT LAST_INSERT_ID()";
                 foreach (var (name, value) in new (string, object)[] { ("@key", _key), ("@size", _blockSize) })
                 {

@@ -5,6 +5,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
@@ -44,8 +45,11 @@ namespace Sysato.Sample.Impl.Tests
         [Fact]
         public void HiloGeneratorStartsANewKeyAtOneAndStepsByTen()
         {
-            var generator = new HiloGenerator(Resolve<ScDbContext>(), _key);
+            var db = Resolve<ScDbContext>();
+            using var transaction = db.Database.BeginTransaction();
+            var generator = new HiloGenerator(db, _key);
             Assert.Equal(new long[] { 1, 11, 21 }, new[] { generator.GetNewValue(), generator.GetNewValue(), generator.GetNewValue() });
+            transaction.Commit();
         }
 
         [Fact]
@@ -107,6 +111,7 @@ namespace Sysato.Sample.Impl.Tests
         public void ScDbContextUsesTheConnectionStringCurrentWhenItIsMade()
         {
             Assert.DoesNotContain("Connection Timeout=7", Resolve<ScDbContext>().Database.GetConnectionString());
+            Assert.False(Resolve<ScDbContext>().GetService<IDbContextOptions>().FindExtension<CoreOptionsExtension>().IsSensitiveDataLoggingEnabled);
             ChangeSetting("DbConnectionString", Resolve<IConfiguration>()["DbConnectionString"] + ";Connection Timeout=7");
             Assert.Contains("Connection Timeout=7", Resolve<ScDbContext>().Database.GetConnectionString());
         }

@@ -6,5 +6,6 @@ namespace Sysato.Sample.Options
     public class AppOptions
     {
         public string DbConnectionString { get; set; }
+        public bool EnableSensitiveDataLogging { get; set; }
     }
 }
