@@ -39,10 +39,10 @@ namespace Sysato.Sample.Impl.Utility
             return services;
         }
 
-        public static IServiceCollection AddZxpayClient(this IServiceCollection services, IConfiguration configration)
+        public static IServiceCollection AddZxpayClient(this IServiceCollection services, IConfiguration configuration)
         {
             services.AddZxpay();
-            services.Configure<ZxpayClientOptions>(configration);
+            services.Configure<ZxpayClientOptions>(configuration);
             services.AddScoped<ZxpayClient>(CreateZxpayClient);
             return services;
         }
@@ -53,9 +53,9 @@ namespace Sysato.Sample.Impl.Utility
         /// </summary>
         private static ZxpayClient CreateZxpayClient(IServiceProvider serviceProvider)
         {
-            var f = serviceProvider.GetRequiredService<IZxpayClientFactory>();
+            var factory = serviceProvider.GetRequiredService<IZxpayClientFactory>();
             var options = serviceProvider.GetRequiredService<IOptionsMonitor<ZxpayClientOptions>>();
-            return f.Create(options.CurrentValue.AppId, options.CurrentValue.AppSecret, null);
+            return factory.Create(options.CurrentValue.AppId, options.CurrentValue.AppSecret, null);
         }
 
         public static IServiceCollection AddScSqb(this IServiceCollection services)
