@@ -1,6 +1,6 @@
 /*
  * Maps the CoreShop entity to the core_shop table and sets its Id to be generated through UseHilo
- * with the key "core_shop.id" and 10.
+ * with the key "core_shop.id" and blocks of 10.
  */
 using Sysato.Sample.Domain;
 using Microsoft.EntityFrameworkCore;
